@@ -1,0 +1,59 @@
+using NAudio.Wave;
+using NAudio.Wave.SampleProviders;
+using System;
+
+namespace LanneRo.Commom.Media
+{
+    public class NAudioSoundPlayer : SoundPlayer
+    {
+        private AudioFileReader _reader;
+        private VolumeSampleProvider _volumeProvider;
+        private WaveOutEvent player1 = null;
+        public override event Action<bool> OnPlayEnded;
+
+        /// <summary>
+        /// Blocks the calling thread, polling every 200 ms until playback stops, then raises
+        /// OnPlayEnded before the reader and device are disposed.
+        /// </summary>
+        public override void Play(string fileName)
+        {
+            using (var reader = new MediaFoundationReader(fileName))
+            {
+                using (var player1 = new WaveOutEvent())
+                {
+                    this.player1 = player1;
+
+                    // 初始化播放设备
+                    player1.Init(reader);
+                    // 开始播放
+                    player1.Volume = (this.Volumn /100f);
+                    player1.Play();
+
+                    // 保持程序运行直到播放结束
+                    try
+                    {
+                        while (player1.PlaybackState == PlaybackState.Playing)
+                        {
+                            System.Threading.Thread.Sleep(200);
+                        }
+
+                        if (OnPlayEnded != null)
+                        {
+                            OnPlayEnded.Invoke(false);
+                        }
+
+                    }
+                    catch
+                    {
+                        if (OnPlayEnded != null)
+                        {
+                            OnPlayEnded(true);
+                        }
+                    }
+                }
+            }
+
+        }
+
+    }
+}
