@@ -69,6 +69,7 @@ namespace MessageChannel
    Console.WriteLine("连接关闭");
 
    connected = false;
+   messageEvent.ConnectDiscount();
   }
 
   public void OnError()

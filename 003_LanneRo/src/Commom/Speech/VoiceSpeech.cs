@@ -8,12 +8,18 @@ namespace LanneRo.Commom.Speech
     {
 
         /// <summary>
-        /// Nothing in this class assigns the voice, so every method that checks for null returns
-        /// early while it is unset.
+        /// Created with its end-of-speech and sentence events by the constructor.
         /// </summary>
         private SpVoice voice;
 
         private Action playEnded = null;
+
+        public VoiceSpeech()
+        {
+            voice = new SpVoice();
+            voice.EndStream += Voice_EndStream;
+            voice.Sentence += Voice_Sentence;
+        }
         /// <summary>
         /// Fires the callback stored by the most recent Speak call; a newer Speak replaces it.
         /// </summary>

@@ -1,5 +1,4 @@
 using LearnNote.Commom.Controls;
-using LearnNote.Commom.FileOperate;
 using LearnNote.Commom.Image;
 using Newtonsoft.Json.Linq;
 using LanneRo.Model.Config;
