@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LanneRo.API;
@@ -7,6 +6,7 @@ using LanneRo.Commom.Cache;
 using LanneRo.Model.Entity;
 using LanneRo.ReqAPI;
 using MessageChannel;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -60,7 +60,7 @@ namespace Tests
 
                 FactorInvoke.Invoke("SpeechAPI.SpeakText", JObject.Parse("{text:'hello',playerName:'English_(America)',speed:1.5,volumn:80}"));
 
-                Assert.Equal(JObject.Parse("{data:true}"), InvokeData(mainApp, "SpeakTest", "SpeechAPI.SpeakText"));
+                Assert.Equal("{\"data\":true}", InvokeData(mainApp, "SpeakTest", "SpeechAPI.SpeakText").ToString(Formatting.None));
                 Thread.Sleep(500);
                 Assert.Equal(1, mainApp.Count(l => l.Contains("\"method\":\"SpeechAPI.SpeakText\"")));
             }
@@ -76,7 +76,7 @@ namespace Tests
                 ApiResult result = await DictCache.GetInstance().interactiveAPI.NotifyPlayEnded("sound-1", true);
 
                 Assert.True(result.success);
-                Assert.Equal(JObject.Parse("{uuid:'sound-1',error:true}"), JObject.Parse(result.data));
+                Assert.Equal("{\"uuid\":\"sound-1\",\"error\":true}", result.data);
             }
         }
 

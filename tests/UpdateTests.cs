@@ -9,7 +9,7 @@ namespace Tests
     /// <summary>
     /// Runs Update.exe under Mono as a user does, on folders under a path with a space.
     /// </summary>
-    public class UpdateTests
+    public class UpdateTests : IDisposable
     {
         readonly string root = Path.Combine(Path.GetTempPath(), "update test " + Guid.NewGuid());
         string Stage { get { return Path.Combine(root, "stage"); } }
@@ -28,6 +28,11 @@ namespace Tests
             File.WriteAllText(Path.Combine(Stage, "App.exe"), "#!/bin/sh\ntouch \"$(dirname \"$0\")/started.txt\"\n");
             Process.Start("chmod", "+x \"" + Path.Combine(Stage, "App.exe") + "\"").WaitForExit();
             File.WriteAllText(Path.Combine(Install, "a.txt"), "old");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
         }
 
         string Arguments()
