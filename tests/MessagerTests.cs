@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using LanneRo.Model.Entity;
 using MessageChannel;
@@ -26,11 +27,16 @@ namespace Tests
         public void ConnectDiscountOnCloseThenTheWatchThreadReconnects()
         {
             MessageEvents events = new MessageEvents();
+            Messager messager;
             using (new MainAppProcess())
             {
-                events.Connect("ReconnectTest");
+                messager = events.Connect("ReconnectTest");
             }
             Assert.True(events.discounted.Wait(20000), "ConnectDiscount was not raised");
+            // A call while the main app is down gets no reply, so it ends as an error reply does.
+            Task<string> call = messager.InvokeAsync("Test.Echo", new { });
+            Assert.True(call.Wait(5000), "a call while disconnected never ended");
+            Assert.Equal("", call.Result);
             using (new MainAppProcess())
             {
                 Assert.True(events.connected.Wait(20000), "Connected was not raised again");
@@ -70,6 +76,15 @@ namespace Tests
                 Assert.True(result.success);
                 Assert.Equal("{\"text\":\"hi\"}", result.data);
                 Assert.Null(await api.Call("Test.Unknown", new { }));
+
+                // Calls from many threads at once each get their own reply.
+                for (int round = 0; round < 5; round++)
+                {
+                    Task<ApiResult>[] calls = new Task<ApiResult>[1000];
+                    Parallel.For(0, calls.Length, i => calls[i] = api.Call("Test.Echo", new { i }));
+                    Assert.True(Task.WaitAll(calls, 20000), "a call made beside others never ended");
+                    Assert.All(Enumerable.Range(0, calls.Length), i => Assert.Equal("{\"i\":" + i + "}", calls[i].Result.data));
+                }
             }
         }
     }

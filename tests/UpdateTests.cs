@@ -89,6 +89,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedCopyKeepsTheStagingForTheNextRun()
+        {
+            // A file of the install folder that a running process still holds cannot be replaced.
+            File.Copy("/bin/sleep", Path.Combine(Install, "Helper"));
+            File.WriteAllText(Path.Combine(Stage, "Helper"), "new");
+            Process helper = Process.Start(new ProcessStartInfo(Path.Combine(Install, "Helper"), "300") { UseShellExecute = false });
+
+            RunUpdate("mono", Arguments());
+            helper.Kill();
+            helper.WaitForExit();
+
+            Assert.True(File.Exists(Path.Combine(Stage, "Helper")), "the staging folder was deleted after a failed copy");
+            RunUpdate("mono", Arguments());
+            AssertUpdated();
+            Assert.Equal("new", File.ReadAllText(Path.Combine(Install, "Helper")));
+        }
+
+        [Fact]
         public void UpdateParamIniGivesTheArguments()
         {
             string mono = CopyRuntime();

@@ -9,6 +9,8 @@ namespace Update {
     /// folder, deletes the staging folder and starts the program again.
     /// </summary>
     class Program {
+        // Set when a staged file or folder could not be copied; the staging folder is then kept.
+        static bool copyFailed = false;
         static void Main(string[] args) {
             String exeName = "";
             String sourceDirectory = "";
@@ -48,8 +50,11 @@ namespace Update {
             try {
                 directoryCopy(sourceDirectory, targetDirectory);
             } catch {
+                copyFailed = true;
             }
-            Directory.Delete(sourceDirectory, true);
+            if (!copyFailed) {
+                Directory.Delete(sourceDirectory, true);
+            }
             Process.Start(targetDirectory + "\\" + exeName);
         }
         public static void directoryCopy(String sourceDirectory, String targetDirectory) {
@@ -57,10 +62,11 @@ namespace Update {
                 DirectoryInfo sourceDirectoryInfo = new DirectoryInfo(sourceDirectory);
                 foreach (FileInfo file in sourceDirectoryInfo.GetFiles()) {
                     try {
-                        // Overwrites existing files; a file that cannot be copied is skipped and
-                        // the rest still go on.
+                        // Overwrites existing files; a file that cannot be copied is skipped, the
+                        // rest still go on and the staging folder is kept for the next run.
                         File.Copy(sourceDirectory + "\\" + file.Name, targetDirectory + "\\" + file.Name, true);
                     } catch {
+                        copyFailed = true;
                     }
                 }
                 foreach (DirectoryInfo directoryInfo in sourceDirectoryInfo.GetDirectories()) {
@@ -69,6 +75,7 @@ namespace Update {
                     try {
                         Directory.CreateDirectory(subTarget);
                     } catch {
+                        copyFailed = true;
                     }
                     // The target subfolder exists by now, so the recursive call passes its
                     // existence check.

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -13,7 +13,7 @@ namespace MessageChannel
  {
   IMessageEvent messageEvent = null;
 
-  private Dictionary<string, TaskCompletionSource<string>> callBackes = new Dictionary<string, TaskCompletionSource<string>>();
+  private ConcurrentDictionary<string, TaskCompletionSource<string>> callBackes = new ConcurrentDictionary<string, TaskCompletionSource<string>>();
 
   string appKey = "";
 
@@ -69,6 +69,7 @@ namespace MessageChannel
    Console.WriteLine("连接关闭");
 
    connected = false;
+   FailCallBackes();
    messageEvent.ConnectDiscount();
   }
 
@@ -76,6 +77,21 @@ namespace MessageChannel
   {
    Console.WriteLine("连接错误");
    connected = false;
+   FailCallBackes();
+  }
+
+  /// <summary>
+  /// No reply comes once the connection is down, so waiting calls complete with "" as after an
+  /// error reply.
+  /// </summary>
+  private void FailCallBackes()
+  {
+   foreach (string requestId in callBackes.Keys)
+   {
+    TaskCompletionSource<string> source;
+    if (callBackes.TryRemove(requestId, out source))
+     source.TrySetResult("");
+   }
   }
 
 
@@ -93,8 +109,8 @@ namespace MessageChannel
   public void OnReceiveMessage(string message)
   {
 
-   // Runs on a pool task per message, so callBackes is touched from several threads without a
-   // lock.
+   // Runs on a pool task per message, so callBackes is touched from several threads and is a
+   // ConcurrentDictionary.
    JObject obj = JObject.Parse(message);
    string msgType = obj["type"].ToString();
    switch (msgType)
@@ -160,7 +176,7 @@ namespace MessageChannel
 
    source.SetResult(msg);
 
-   callBackes.Remove(requestId);
+   callBackes.TryRemove(requestId, out source);
 
   }
 
@@ -170,7 +186,7 @@ namespace MessageChannel
 
    string requestId = Guid.NewGuid().ToString();
    // Registered before sending so a reply arriving on another thread always finds its entry.
-   callBackes.Add(requestId, source);
+   callBackes.TryAdd(requestId, source);
 
    var req = new { method, data };
 

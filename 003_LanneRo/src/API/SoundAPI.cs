@@ -22,8 +22,8 @@ namespace LanneRo.API
             {
                 DictCache.GetInstance().interactiveAPI.NotifyPlayEnded(uuid, error);
             };
-            // With the NAudio player this call blocks until the sound ends, so the reply is sent
-            // only after playback.
+            // Both players return at once, so the reply does not wait for the sound; its end comes
+            // through NotifyPlayEnded.
             soundPlayer.Play(filePath);
             return new { data = true };
         }

@@ -25,6 +25,7 @@ namespace LanneRo.Commom.Media
 
         private void Player_MediaFailed(object sender, ExceptionEventArgs e)
         {
+            player.Close();
             if(OnPlayEnded!= null)
             {
                 OnPlayEnded(true);
@@ -33,6 +34,7 @@ namespace LanneRo.Commom.Media
 
         private void Player_MediaEnded(object sender, EventArgs e)
         {
+            player.Close();
             if (OnPlayEnded != null)
             {
                 OnPlayEnded(false);

@@ -1,6 +1,7 @@
 using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 using System;
+using System.Threading.Tasks;
 
 namespace LanneRo.Commom.Media
 {
@@ -12,46 +13,50 @@ namespace LanneRo.Commom.Media
         public override event Action<bool> OnPlayEnded;
 
         /// <summary>
-        /// Blocks the calling thread, polling every 200 ms until playback stops, then raises
+        /// Returns at once; a pool thread polls every 200 ms until playback stops, then raises
         /// OnPlayEnded before the reader and device are disposed.
         /// </summary>
         public override void Play(string fileName)
         {
-            using (var reader = new MediaFoundationReader(fileName))
+            // Played on a pool thread, so the dispatcher that runs the command is not blocked.
+            Task.Run(() =>
             {
-                using (var player1 = new WaveOutEvent())
+                using (var reader = new MediaFoundationReader(fileName))
                 {
-                    this.player1 = player1;
-
-                    // 初始化播放设备
-                    player1.Init(reader);
-                    // 开始播放
-                    player1.Volume = (this.Volumn /100f);
-                    player1.Play();
-
-                    // 保持程序运行直到播放结束
-                    try
+                    using (var player1 = new WaveOutEvent())
                     {
-                        while (player1.PlaybackState == PlaybackState.Playing)
-                        {
-                            System.Threading.Thread.Sleep(200);
-                        }
+                        this.player1 = player1;
 
-                        if (OnPlayEnded != null)
-                        {
-                            OnPlayEnded.Invoke(false);
-                        }
+                        // 初始化播放设备
+                        player1.Init(reader);
+                        // 开始播放
+                        player1.Volume = (this.Volumn /100f);
+                        player1.Play();
 
-                    }
-                    catch
-                    {
-                        if (OnPlayEnded != null)
+                        // 保持程序运行直到播放结束
+                        try
                         {
-                            OnPlayEnded(true);
+                            while (player1.PlaybackState == PlaybackState.Playing)
+                            {
+                                System.Threading.Thread.Sleep(200);
+                            }
+
+                            if (OnPlayEnded != null)
+                            {
+                                OnPlayEnded.Invoke(false);
+                            }
+
+                        }
+                        catch
+                        {
+                            if (OnPlayEnded != null)
+                            {
+                                OnPlayEnded(true);
+                            }
                         }
                     }
                 }
-            }
+            });
 
         }
 
