@@ -21,23 +21,23 @@ namespace LanneRo.API
             string[] cmds = cmd.Split(new string[] { "." },StringSplitOptions.RemoveEmptyEntries) ;
             string className = cmds[0];
             string methodName = cmds[1];
-            string uuid = string.Format("{0}.{1}", className, methodName);
+            string methodKey = string.Format("{0}.{1}", className, methodName);
             
             if (!cacheAPI.ContainsKey(className))
             {
                 cacheAPI[className] = LoadApiClass(className);
             }
-            var type = cacheAPI[className];
+            var api = cacheAPI[className];
            
-            if (!cacheMethod.ContainsKey(uuid))
+            if (!cacheMethod.ContainsKey(methodKey))
             {
-                cacheMethod[uuid] = LoadMethod(type, methodName);
+                cacheMethod[methodKey] = LoadMethod(api, methodName);
             }
-            MethodInfo methodInfo =  cacheMethod[uuid];
+            MethodInfo methodInfo =  cacheMethod[methodKey];
 
             // A null result sends no reply, which is how SpeakText defers its answer until speech
             // ends.
-            var result = methodInfo.Invoke(type, new object[] { json });
+            var result = methodInfo.Invoke(api, new object[] { json });
             if (result != null)
             {
                 var messager = DictCache.GetInstance().messager;

@@ -9,7 +9,7 @@ namespace LanneRo.Commom.Media
     {
         private AudioFileReader _reader;
         private VolumeSampleProvider _volumeProvider;
-        private WaveOutEvent player1 = null;
+        private WaveOutEvent player = null;
         public override event Action<bool> OnPlayEnded;
 
         /// <summary>
@@ -23,20 +23,20 @@ namespace LanneRo.Commom.Media
             {
                 using (var reader = new MediaFoundationReader(fileName))
                 {
-                    using (var player1 = new WaveOutEvent())
+                    using (var player = new WaveOutEvent())
                     {
-                        this.player1 = player1;
+                        this.player = player;
 
                         // 初始化播放设备
-                        player1.Init(reader);
+                        player.Init(reader);
                         // 开始播放
-                        player1.Volume = (this.Volumn /100f);
-                        player1.Play();
+                        player.Volume = (this.Volumn /100f);
+                        player.Play();
 
                         // 保持程序运行直到播放结束
                         try
                         {
-                            while (player1.PlaybackState == PlaybackState.Playing)
+                            while (player.PlaybackState == PlaybackState.Playing)
                             {
                                 System.Threading.Thread.Sleep(200);
                             }
