@@ -67,8 +67,7 @@ namespace LanneRo.Commom.Speech
             try
             {
                 // Any exception from the speech engine is reported as false rather than thrown.
-                int num2 = this.voice.Speak(text, SpeechVoiceSpeakFlags.SVSFDefault);
-                return num2 == 1;
+                return this.voice.Speak(text, SpeechVoiceSpeakFlags.SVSFDefault) == 1;
             }
             catch
             {
